@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class d_antiMateriel : MonoBehaviour
+{
+    public enum projType
+    {
+        ap, he, knife
+    }
+}

@@ -5,7 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-//each test builds the example's scene anew and types keys into it, a frame a string, as the example host does
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+//the engine's state is static: each test builds the example's scene anew and types keys into it, a frame a string, as the example host does
 public class JobTests
 {
     g_GameManager gm = ExampleScene.Build();

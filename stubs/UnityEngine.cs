@@ -212,7 +212,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, A, C, D, F, H, K, M, O, P, R, S, T, W, Tab, Escape, Equals, Minus,
+        A, C, D, F, H, K, M, O, P, R, S, T, W, Tab, Escape, Equals, Minus,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
     }
 

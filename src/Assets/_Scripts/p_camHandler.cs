@@ -96,11 +96,10 @@ public class p_camHandler : MonoBehaviour {
 
     public void SwitchView(View newview)
     {
-        Vector3 newtransform;
         if (newview == View.drone)
         {
             camarrayT.SetParent(droneloc);
-            camarrayT.localPosition = camarrayT.localEulerAngles = newtransform = Vector3.zero;
+            camarrayT.localPosition = camarrayT.localEulerAngles = Vector3.zero;
 
             cockpitGraphic.SetActive(false);
 
@@ -115,7 +114,7 @@ public class p_camHandler : MonoBehaviour {
         else if (newview == View.cockpit)
         {
             camarrayT.SetParent(cockpitloc);
-            camarrayT.localPosition = camarrayT.localEulerAngles = newtransform = Vector3.zero;
+            camarrayT.localPosition = camarrayT.localEulerAngles = Vector3.zero;
 
             cockpitGraphic.SetActive(true);
 
@@ -130,7 +129,7 @@ public class p_camHandler : MonoBehaviour {
         else if (newview == View.dead)
         {
             camarrayT.SetParent(deadrotObj);
-            camarrayT.localPosition = camarrayT.localEulerAngles = newtransform = Vector3.zero;
+            camarrayT.localPosition = camarrayT.localEulerAngles = Vector3.zero;
 
             dmg1.SetActive(false);
             dmg2.SetActive(false);

@@ -10,7 +10,7 @@ public class d_Materiel : MonoBehaviour
         Reflect();
     }
 
-    public void AddBoon(int boon)
+    public void AddBoon(float boon)
     {
         integrity = Mathf.Clamp(integrity + boon, 0, maxintegrity + g_GameManager.gm.overhullmod);
         if (integrity == 0) InstaKill();

@@ -347,13 +347,13 @@ public class g_GameManager : MonoBehaviour
         if (s == "+")
         {
             foreach (p_playerController x in playerControllers)
-                x.materiel.AddBoon(25);
+                x.materiel.AddBoon(hullinterval);
         }
 
         if (s == "-")
         {
             foreach (p_playerController x in playerControllers)
-                x.materiel.AddBoon(-25);
+                x.materiel.AddBoon(-hullinterval);
         }
 
         if (s == "R")

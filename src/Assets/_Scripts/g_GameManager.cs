@@ -145,9 +145,7 @@ public class g_GameManager : MonoBehaviour
 
         currmech_pc.myint = set;
 
-        d_Materiel currmat = currmech_pc.materiel;
-
-        currmech.GetComponentInChildren<p_scoreKeeper>().ReflectIntegrity(currmat);
+        currmech.GetComponentInChildren<p_scoreKeeper>().ReflectIntegrity(currmech_pc.materiel);
 
 
         currmech.myname = "Player" + set;
@@ -434,14 +432,12 @@ public class g_GameManager : MonoBehaviour
 
     Transform ReturnRandomSpawnSpot()
     {
-        int x = RandomInt();
-        return spawnspots[x];
+        return spawnspots[RandomInt()];
     }
 
     Transform ReturnEasySpawnSpot()
     {
-        int x = RandomInt();
-        return easyspawnspots[x];
+        return easyspawnspots[RandomInt()];
     }
 
     public Transform GetRandomSpawnSpot()
